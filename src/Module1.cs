@@ -56,11 +56,12 @@ internal unsafe partial class Module1
     internal static extern uint _wWinMainCRTStartup();
     
     
+    [DllImport("VCRUNTIME140.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="NewArray")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* NewArray(uint p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="RaiseException")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void RaiseException(uint p0, uint p1, uint p2, uint* p3);
@@ -69,7 +70,7 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void delete(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__std_exception_copy")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __std_exception_copy(__std_exception_data* p0, __std_exception_data* p1);
@@ -78,15 +79,17 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void DeleteArray(void* p0, uint p1);
     
+    [DllImport("VCRUNTIME140.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="DeleteArray")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void DeleteArray(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__std_exception_destroy")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __std_exception_destroy(__std_exception_data* p0);
     
+    [DllImport("KERNEL32.dll", CallingConvention=CallingConvention.StdCall, EntryPoint="InitializeCriticalSectionEx")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int InitCriticalSectionEx(_RTL_CRITICAL_SECTION* p0, uint p1, uint p2);
@@ -95,115 +98,117 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void AtlComModuleTerm(ATL.CAtlComModule* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayGetDim")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint SafeArrayGetDim(tagSAFEARRAY* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayDestroy")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayDestroy(tagSAFEARRAY* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="WideCharToMultiByte")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int WideCharToMultiByte(uint p0, uint p1, char* p2, int p3, sbyte* p4, int p5, sbyte* p6, int* p7);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayGetUBound")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayGetUBound(tagSAFEARRAY* p0, uint p1, int* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="DeleteCriticalSection")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void DeleteCriticalSection(_RTL_CRITICAL_SECTION* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="free")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void free(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="_CxxThrowException")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayUnlock")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayUnlock(tagSAFEARRAY* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayGetLBound")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayGetLBound(tagSAFEARRAY* p0, uint p1, int* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SysFreeString")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void SysFreeString(char* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayCopy")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayCopy(tagSAFEARRAY* p0, tagSAFEARRAY** p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="_errno")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int* _errno();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayGetVartype")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayGetVartype(tagSAFEARRAY* p0, ushort* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SetEvent")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SetEvent(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetLastError")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint GetLastError();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SysAllocString")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern char* SysAllocString(char* p0);
     
+    [DllImport("VCRUNTIME140.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="delete")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void delete(void* p0, uint p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="_invalid_parameter_noinfo")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _invalid_parameter_noinfo();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLEAUT32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SafeArrayLock")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SafeArrayLock(tagSAFEARRAY* p0);
     
+    [DllImport("VCRUNTIME140.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="new")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* @new(uint p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="_recalloc")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* _recalloc(void* p0, uint p1, uint p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="PostThreadMessageW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int PostThreadMessageW(uint p0, uint p1, uint p2, int p3);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="calloc")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* calloc(uint p0, uint p1);
@@ -233,67 +238,67 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern bool EventClassAddField(PelmeVel.Logging.CEventClassPDB* p0, _MOF_FIELD p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoReleaseServerProcess")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint CoReleaseServerProcess();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoAddRefServerProcess")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint CoAddRefServerProcess();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetMessageW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int GetMessageW(tagMSG* p0, HWND__* p1, uint p2, uint p3);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoInitializeEx")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int CoInitializeEx(void* p0, uint p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetModuleHandleW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern HINSTANCE__* GetModuleHandleW(char* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="DispatchMessageW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int DispatchMessageW(tagMSG* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="TranslateMessage")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int TranslateMessage(tagMSG* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoUninitialize")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void CoUninitialize();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetCommandLineW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern char* GetCommandLineW();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__CxxQueryExceptionSize")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__CxxDetectRethrow")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxDetectRethrow(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__CxxUnregisterExceptionObject")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__CxxExceptionFilter")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
@@ -302,7 +307,7 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void delete(void* p0, std.nothrow_t* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="LeaveCriticalSection")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void LeaveCriticalSection(_RTL_CRITICAL_SECTION* p0);
@@ -311,16 +316,17 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* @new(uint p0, std.nothrow_t* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__CxxRegisterExceptionObject")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="EnterCriticalSection")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void EnterCriticalSection(_RTL_CRITICAL_SECTION* p0);
     
+    [DllImport("VCRUNTIME140.dll", CallingConvention=CallingConvention.Cdecl, EntryPoint="__local_stdio_printf_options")]
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern ulong* __local_stdio_printf_options();
@@ -329,22 +335,22 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void AtlComModuleRegisterServer(ATL.CAtlComModule* p0, [MarshalAs(UnmanagedType.U1)] bool p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoRevokeClassObject")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int CoRevokeClassObject(uint p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="DestroyWindow")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int DestroyWindow(HWND__* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetProcessHeap")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* GetProcessHeap();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CreateWindowExW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern HWND__* CreateWindowExW(uint p0, char* p1, char* p2, uint p3, int p4, int p5, int p6, int p7, HWND__* p8, HMENU__* p9, HINSTANCE__* p10, void* p11);
@@ -353,47 +359,47 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern AtlThunkData_t* AtlThunk_AllocateData();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="RegisterClassExW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern ushort RegisterClassExW(tagWNDCLASSEXW* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="HeapDestroy")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int HeapDestroy(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="HeapAlloc")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* HeapAlloc(void* p0, uint p1, uint p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="ResetEvent")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int ResetEvent(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("SHLWAPI.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="PathAppendW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int PathAppendW(char* p0, char* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CloseHandle")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int CloseHandle(void* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="HeapReAlloc")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* HeapReAlloc(void* p0, uint p1, void* p2, uint p3);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__stdio_common_vswprintf")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __stdio_common_vswprintf(ulong p0, char* p1, uint p2, char* p3, __crt_locale_pointers* p4, sbyte* p5);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("VERSION.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetFileVersionInfoW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int GetFileVersionInfoW(char* p0, uint p1, uint p2, void* p3);
@@ -402,52 +408,52 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void AtlThunk_FreeData(AtlThunkData_t* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("SHLWAPI.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="PathFileExistsW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int PathFileExistsW(char* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="Sleep")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetPrivateProfileStringW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint GetPrivateProfileStringW(char* p0, char* p1, char* p2, char* p3, uint p4, char* p5);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="wcstok_s")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern char* wcstok_s(char* p0, char* p1, char** p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CreateEventW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* CreateEventW(_SECURITY_ATTRIBUTES* p0, int p1, int p2, char* p3);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="HeapSize")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint HeapSize(void* p0, uint p1, void* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoResumeClassObjects")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int CoResumeClassObjects();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="wcscpy_s")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int wcscpy_s(char* p0, uint p1, char* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("SHELL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SHGetFolderPathW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SHGetFolderPathW(HWND__* p0, int p1, void* p2, uint p3, char* p4);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="ReleaseMutex")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int ReleaseMutex(void* p0);
@@ -468,131 +474,131 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void ProxyStubHelperUnregister(ProxyStubHelper* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetCurrentThreadId")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint GetCurrentThreadId();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="WaitForSingleObject")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint WaitForSingleObject(void* p0, uint p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoRegisterClassObject")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int CoRegisterClassObject(_GUID* p0, IUnknown* p1, uint p2, uint p3, uint* p4);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="_wtoi")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int _wtoi(char* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CreateMutexW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* CreateMutexW(_SECURITY_ATTRIBUTES* p0, int p1, char* p2);
     
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="LoadCursorW")]
     internal static extern HICON__* LoadCursorW(HINSTANCE__* p0, char* p1);
     
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void AtlThunk_InitData(AtlThunkData_t* p0, void* p1, uint p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SetErrorMode")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint SetErrorMode(uint p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("SHLWAPI.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="PathRemoveFileSpecW")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int PathRemoveFileSpecW(char* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="InitializeCriticalSection")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void InitializeCriticalSection(_RTL_CRITICAL_SECTION* p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("VERSION.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="VerQueryValueW")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int VerQueryValueW(void* p0, char* p1, void** p2, uint* p3);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("SHELL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SHCreateDirectoryExW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int SHCreateDirectoryExW(HWND__* p0, char* p1, _SECURITY_ATTRIBUTES* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SetWindowLongW")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int SetWindowLongW(HWND__* p0, int p1, int p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("OLE32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="CoCreateInstance")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int CoCreateInstance(_GUID* p0, IUnknown* p1, uint p2, _GUID* p3, void** p4);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetModuleFileNameW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint GetModuleFileNameW(HINSTANCE__* p0, char* p1, uint p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetClassInfoExW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int GetClassInfoExW(HINSTANCE__* p0, char* p1, tagWNDCLASSEXW* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="SetLastError")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern void SetLastError(uint p0);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="HeapFree")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int HeapFree(void* p0, uint p1, void* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="memmove")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern void* memmove(void* p0, void* p1, uint p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__stdio_common_vswprintf_s")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int __stdio_common_vswprintf_s(ulong p0, char* p1, uint p2, char* p3, __crt_locale_pointers* p4, sbyte* p5);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("VERSION.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetFileVersionInfoSizeW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint GetFileVersionInfoSizeW(char* p0, uint* p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="WritePrivateProfileStringW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int WritePrivateProfileStringW(char* p0, char* p1, char* p2, char* p3);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="wcsnlen")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern uint wcsnlen(char* p0, uint p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="GetWindowLongW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int GetWindowLongW(HWND__* p0, int p1);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("KERNEL32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="OpenMutexW")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* OpenMutexW(uint p0, int p1, char* p2);
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="")]
+    [DllImport("USER32.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall, EntryPoint="KillTimer")]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int KillTimer(HWND__* p0, uint p1);
@@ -601,12 +607,12 @@ internal unsafe partial class Module1
     [SuppressUnmanagedCodeSecurity]
     internal static extern void* _getFiberPtrId();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="_cexit")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern void _cexit();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="abort")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern void abort();
@@ -615,14 +621,14 @@ internal unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     internal static extern void __security_init_cookie();
     
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("VCRUNTIME140.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="__FrameUnwindFilter")]
     [SuppressUnmanagedCodeSecurity]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     internal static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
     
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="")]
+    [DllImport("ucrtbase.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl, EntryPoint="terminate")]
     internal static extern void terminate();
     
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -902,7 +908,7 @@ internal unsafe partial class Module1
             AllocConversionBuffer(((char**)p), nLen, ((char*)(((int)p) + 4)), 128);
             void* pBuff;
             pBuff = *((void**)p);
-            int r = qy(pBuff, ((uint)(nLen * 2)), psz, ((uint)(nLen * 2)));
+            int r = CopyMemorySafe(pBuff, ((uint)(nLen * 2)), psz, ((uint)(nLen * 2)));
             switch (r) {
                 // Results 0 and 80 count as success. 12 maps to E_OUTOFMEMORY, 22 and 34 to
                 // E_INVALIDARG, and anything else to E_FAIL, each raised through rb.
