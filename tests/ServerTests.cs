@@ -1,0 +1,115 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+// Runs the global module's server on a thread of its own, as Main does, with a time-out of its own.
+internal static unsafe class TestServer
+{
+    internal static TelemetryModule* Module
+    {
+        get { fixed (TelemetryModule* p = &Module1._AtlModule) return p; }
+    }
+
+    internal static HWND__* Window => (HWND__*)(*(int*)((byte*)Module + 68));
+
+    internal static Task<int> Start(int timeoutMs)
+    {
+        var result = new TaskCompletionSource<int>();
+        new Thread(() =>
+        {
+            Module1.ConstructExeModule(Module);
+            *(int*)((byte*)Module + 52) = timeoutMs;
+            result.SetResult(Module1.RunServer((ATL.CAtlExeModule*)Module, 0));
+        }).Start();
+        // The window is made last, once the class object is registered.
+        for (int i = 0; i < 200 && null == Window; i++)
+            Thread.Sleep(10);
+        Assert.True(null != Window);
+        return result.Task;
+    }
+}
+
+public unsafe class ServerTests
+{
+    static Process StartProgram()
+    {
+        var start = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, "\"" + typeof(Module1).Assembly.Location + "\"")
+        {
+            UseShellExecute = false,
+            RedirectStandardError = true,
+        };
+        return Process.Start(start);
+    }
+
+    [Fact]
+    public void ServerRegistersItsClassObjectAndEndsByItselfAfterTheTimeOut()
+    {
+        var watch = Stopwatch.StartNew();
+        using (Process server = StartProgram())
+        {
+            Assert.Contains("registered", server.StandardError.ReadLine());
+            Assert.Contains("revoked", server.StandardError.ReadLine());
+            Assert.True(server.WaitForExit(10000));
+            Assert.Equal(0, server.ExitCode);
+        }
+        Assert.InRange(watch.ElapsedMilliseconds, 4900, 10000);
+    }
+
+    [Fact]
+    public void SigtermEndsTheSessionAndTheServerExitsZero()
+    {
+        var watch = Stopwatch.StartNew();
+        using (Process server = StartProgram())
+        {
+            Assert.Contains("registered", server.StandardError.ReadLine());
+            Process.Start("kill", "-TERM " + server.Id).WaitForExit();
+            Assert.Contains("revoked", server.StandardError.ReadLine());
+            Assert.True(server.WaitForExit(10000));
+            Assert.Equal(0, server.ExitCode);
+        }
+        Assert.InRange(watch.ElapsedMilliseconds, 0, 4000);
+    }
+
+    [Fact]
+    public void EndSessionEndsTheServerOnlyWhenTheSessionEnds()
+    {
+        Task<int> run = TestServer.Start(10000);
+        Module1.ModuleWindowProc(TestServer.Window, 22U, 0U, 0);
+        Assert.False(run.Wait(300));
+        Module1.ModuleWindowProc(TestServer.Window, 22U, 1U, 0);
+        Assert.True(run.Wait(3000));
+        Assert.Equal(0, run.Result);
+    }
+
+    [Fact]
+    public void UnlockingWithoutDelayedShutdownPostsQuitItself()
+    {
+        TelemetryModule module = default;
+        Module1.ConstructExeModule(&module);
+        *((byte*)&module + 60) = 0;
+        Module1.LockServer((ATL.CAtlExeModule*)&module);
+        Module1.UnlockServer((ATL.CAtlExeModule*)&module);
+        tagMSG msg;
+        Assert.Equal(0, Module1.GetMessageW(&msg, null, 0U, 0U));
+        Assert.Equal(18, *(int*)((byte*)&msg + 4));
+    }
+
+    [Fact]
+    public void FailingPreMessageLoopIsReturnedWithoutRunningTheLoop()
+    {
+        int hr = 0;
+        var thread = new Thread(() =>
+        {
+            TelemetryModule module = default;
+            Module1.ConstructExeModule(&module);
+            Module1.CoInitializeEx(null, 2U);
+            hr = Module1.RunServer((ATL.CAtlExeModule*)&module, 0);
+            Module1.CoUninitialize();
+        });
+        thread.Start();
+        Assert.True(thread.Join(3000));
+        Assert.Equal(unchecked((int)0x80010106), hr);
+    }
+}
