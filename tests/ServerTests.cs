@@ -64,6 +64,7 @@ public unsafe class ServerTests
         using (Process server = StartProgram())
         {
             Assert.Contains("registered", server.StandardError.ReadLine());
+            Thread.Sleep(500); // the module window, which the session's end reaches, comes next
             Process.Start("kill", "-TERM " + server.Id).WaitForExit();
             Assert.Contains("revoked", server.StandardError.ReadLine());
             Assert.True(server.WaitForExit(10000));
