@@ -8,11 +8,8 @@ namespace TelemetryManagement
     [Guid("5b0f6a52-8d3e-4c71-9a2f-3e61d4c8b907")]
     public class TelemetryManager : IDisposable
     {
-        public bool Disposed { get; private set; }
-
         public void Dispose()
         {
-            Disposed = true;
         }
     }
 

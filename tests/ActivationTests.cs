@@ -25,7 +25,10 @@ public unsafe class ActivationTests
         Task<int> run = TestServer.Start(300);
         void* obj;
         Assert.Equal(0, Create(null, iidUnknown, &obj));
-        var manager = Module1.GetManager((msclr.auto_gcroot<TelemetryManagement.TelemetryManager, TelemetryManagement.TelemetryManager>*)((byte*)obj + 8));
+        var holder = (msclr.auto_gcroot<TelemetryManagement.TelemetryManager, TelemetryManagement.TelemetryManager>*)((byte*)obj + 8);
+        Assert.IsType<TelemetryManagement.TelemetryManager>(Module1.GetManager(holder));
+        var manager = new ComDataTests.TrackedManager();
+        Module1.AssignManager(holder, manager);
         Assert.False(run.Wait(800));
         Assert.Equal(0U, Release(obj));
         Assert.True(manager.Disposed);
