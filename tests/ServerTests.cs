@@ -33,44 +33,40 @@ internal static unsafe class TestServer
 
 public unsafe class ServerTests
 {
-    static Process StartProgram()
+    // Runs the program as a user does; gives how long it ran.
+    static long RunProgram(Action<Process> whileRegistered)
     {
+        var watch = Stopwatch.StartNew();
         var start = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName, "\"" + typeof(Module1).Assembly.Location + "\"")
         {
             UseShellExecute = false,
             RedirectStandardError = true,
         };
-        return Process.Start(start);
+        using (Process server = Process.Start(start))
+        {
+            Assert.Contains("registered", server.StandardError.ReadLine());
+            whileRegistered(server);
+            Assert.Contains("revoked", server.StandardError.ReadLine());
+            Assert.True(server.WaitForExit(10000));
+            Assert.Equal(0, server.ExitCode);
+        }
+        return watch.ElapsedMilliseconds;
     }
 
     [Fact]
     public void ServerRegistersItsClassObjectAndEndsByItselfAfterTheTimeOut()
     {
-        var watch = Stopwatch.StartNew();
-        using (Process server = StartProgram())
-        {
-            Assert.Contains("registered", server.StandardError.ReadLine());
-            Assert.Contains("revoked", server.StandardError.ReadLine());
-            Assert.True(server.WaitForExit(10000));
-            Assert.Equal(0, server.ExitCode);
-        }
-        Assert.InRange(watch.ElapsedMilliseconds, 4900, 10000);
+        Assert.InRange(RunProgram(server => { }), 4900, 10000);
     }
 
     [Fact]
     public void SigtermEndsTheSessionAndTheServerExitsZero()
     {
-        var watch = Stopwatch.StartNew();
-        using (Process server = StartProgram())
+        Assert.InRange(RunProgram(server =>
         {
-            Assert.Contains("registered", server.StandardError.ReadLine());
             Thread.Sleep(500); // the module window, which the session's end reaches, comes next
             Process.Start("kill", "-TERM " + server.Id).WaitForExit();
-            Assert.Contains("revoked", server.StandardError.ReadLine());
-            Assert.True(server.WaitForExit(10000));
-            Assert.Equal(0, server.ExitCode);
-        }
-        Assert.InRange(watch.ElapsedMilliseconds, 0, 4000);
+        }), 0, 4000);
     }
 
     [Fact]
