@@ -3,8 +3,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
-public unsafe class ActivationTests
+public unsafe class ActivationTests : IDisposable
 {
+    public void Dispose() => TestServer.Stop();
+
     static Guid clsid = typeof(TelemetryManagement.TelemetryManager).GUID;
     static Guid iidUnknown = new Guid("00000000-0000-0000-c000-000000000046");
     static Guid iidClassFactory = new Guid("00000001-0000-0000-c000-000000000046");

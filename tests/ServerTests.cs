@@ -14,9 +14,12 @@ internal static unsafe class TestServer
 
     internal static HWND__* Window => (HWND__*)(*(int*)((byte*)Module + 68));
 
+    static Task<int> running;
+
     internal static Task<int> Start(int timeoutMs)
     {
         var result = new TaskCompletionSource<int>();
+        running = result.Task;
         new Thread(() =>
         {
             Module1.ConstructExeModule(Module);
@@ -29,10 +32,22 @@ internal static unsafe class TestServer
         Assert.True(null != Window);
         return result.Task;
     }
+
+    // After each test: a server that a failing test left running is ended.
+    internal static void Stop()
+    {
+        if (null != running && !running.IsCompleted)
+        {
+            Module1.PostThreadMessageW(*(uint*)((byte*)Module + 44), 18U, 0U, 0);
+            running.Wait(3000);
+        }
+    }
 }
 
-public unsafe class ServerTests
+public unsafe class ServerTests : IDisposable
 {
+    public void Dispose() => TestServer.Stop();
+
     // Runs the program as a user does; gives how long it ran.
     static long RunProgram(Action<Process> whileRegistered)
     {
@@ -46,8 +61,11 @@ public unsafe class ServerTests
         {
             Assert.Contains("registered", server.StandardError.ReadLine());
             whileRegistered(server);
-            Assert.Contains("revoked", server.StandardError.ReadLine());
-            Assert.True(server.WaitForExit(10000));
+            bool exited = server.WaitForExit(10000);
+            if (!exited)
+                server.Kill();
+            Assert.True(exited);
+            Assert.Contains("revoked", server.StandardError.ReadToEnd());
             Assert.Equal(0, server.ExitCode);
         }
         return watch.ElapsedMilliseconds;
