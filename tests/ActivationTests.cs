@@ -24,14 +24,14 @@ public unsafe class ActivationTests : IDisposable
     [Fact]
     public void ClientObjectHoldsAManagerAndKeepsTheServerUntilItsLastRelease()
     {
-        Task<int> run = TestServer.Start(300);
+        Task<int> run = TestServer.Start(1000);
         void* obj;
         Assert.Equal(0, Create(null, iidUnknown, &obj));
         var holder = (msclr.auto_gcroot<TelemetryManagement.TelemetryManager, TelemetryManagement.TelemetryManager>*)((byte*)obj + 8);
         Assert.IsType<TelemetryManagement.TelemetryManager>(Module1.GetManager(holder));
         var manager = new ComDataTests.TrackedManager();
         Module1.AssignManager(holder, manager);
-        Assert.False(run.Wait(800));
+        Assert.False(run.Wait(1500));
         Assert.Equal(0U, Release(obj));
         Assert.True(manager.Disposed);
         Assert.True(run.Wait(3000));
@@ -41,7 +41,7 @@ public unsafe class ActivationTests : IDisposable
     [Fact]
     public void ObjectAnswersOnlyIUnknown()
     {
-        Task<int> run = TestServer.Start(300);
+        Task<int> run = TestServer.Start(1000);
         void* obj, other = (void*)1;
         Assert.Equal(0, Create(null, iidUnknown, &obj));
         Assert.Equal(unchecked((int)0x80004002), Create(null, iidClassFactory, &other));
@@ -57,7 +57,7 @@ public unsafe class ActivationTests : IDisposable
     [Fact]
     public void AggregationAsksOnlyForIUnknown()
     {
-        Task<int> run = TestServer.Start(300);
+        Task<int> run = TestServer.Start(1000);
         void* outer = (void*)0x1234, obj;
         Assert.Equal(unchecked((int)0x80040110), Create(outer, iidClassFactory, &obj));
         Assert.True(null == obj);
@@ -69,11 +69,11 @@ public unsafe class ActivationTests : IDisposable
     [Fact]
     public void FactoryLockKeepsTheServerUntilUnlocked()
     {
-        Task<int> run = TestServer.Start(300);
+        Task<int> run = TestServer.Start(1000);
         void* factory = (void*)(*(int*)((byte*)TestServer.Module + 92));
         var lockServer = (delegate* unmanaged[Stdcall]<void*, int, int>)Vtable(factory)[4];
         Assert.Equal(0, lockServer(factory, 1));
-        Assert.False(run.Wait(800));
+        Assert.False(run.Wait(1500));
         Assert.Equal(0, lockServer(factory, 0));
         Assert.True(run.Wait(3000));
         Assert.Equal(0, run.Result);
