@@ -905,6 +905,7 @@ internal unsafe partial class Module1
             // Strings of up to 128 characters use the inline buffer at offset 4; longer ones get a
             // heap buffer. FreeConvertedString frees the pointer only when it differs from that
             // inline buffer.
+            *((char**)p) = ((char*)(((int)p) + 4));
             AllocConversionBuffer(((char**)p), nLen, ((char*)(((int)p) + 4)), 128);
             void* pBuff;
             pBuff = *((void**)p);

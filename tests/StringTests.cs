@@ -8,7 +8,8 @@ public unsafe class StringTests
     {
         ATL.CW2WEX conversion;
         char** converted = (char**)&conversion;
-        foreach (string text in new[] { "abc", new string('x', 200) })
+        // The long string goes first: the short one then reuses storage that held a heap buffer.
+        foreach (string text in new[] { new string('x', 200), "abc" })
         {
             fixed (char* s = text)
                 Module1.ConvertString(&conversion, s);
