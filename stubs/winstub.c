@@ -249,37 +249,73 @@ static int put(WCHAR *buf, uint32_t count, int n, WCHAR c)
     return n + 1;
 }
 
-/* Counts, and writes when given a buffer, what a format gives for %d, %u, %x, %c, %s, %ls and %%
-   with a width. args is the x86 argument list: 4-byte slots. In a wide format %s is wide. */
+/* Counts, and writes when given a buffer, what a format gives: the flags - 0 + space and #, a width
+   and a precision (either may be *), the sizes h, l and w, and %d %i %u %x %X %o %p %c %s %%.
+   args is the x86 argument list: 4-byte slots. In a wide format %s is wide and %hs narrow. */
 int __stdio_common_vswprintf(uint64_t options, WCHAR *buf, uint32_t count, const WCHAR *fmt, void *locale, char *args)
 {
     int n = 0;
     for (; *fmt; fmt++) {
-        WCHAR tmp[12], *t = tmp + 12;
+        WCHAR tmp[12], *t = tmp + 12, prefix[2], sign = 0;
         const WCHAR *s = NULL;
-        int width = 0, len;
+        const char *narrow = NULL;
+        int width = 0, precision = -1, left = 0, zero = 0, alt = 0, is_short = 0, npre = 0, zeros = 0, len, i;
         if (*fmt != '%') { n = put(buf, count, n, *fmt); continue; }
-        while (*++fmt >= '0' && *fmt <= '9') width = width * 10 + (*fmt - '0');
-        if (*fmt == 'l') fmt++;
+        for (fmt++; ; fmt++) {
+            if (*fmt == '-') left = 1;
+            else if (*fmt == '0') zero = 1;
+            else if (*fmt == '+' || *fmt == ' ') { if (sign != '+') sign = *fmt; }
+            else if (*fmt == '#') alt = 1;
+            else break;
+        }
+        if (*fmt == '*') { width = *(int32_t *)args; args += 4; fmt++; }
+        else while (*fmt >= '0' && *fmt <= '9') width = width * 10 + (*fmt++ - '0');
+        if (width < 0) { left = 1; width = -width; }
+        if (*fmt == '.') {
+            precision = 0;
+            if (*++fmt == '*') { precision = *(int32_t *)args; args += 4; fmt++; }
+            else while (*fmt >= '0' && *fmt <= '9') precision = precision * 10 + (*fmt++ - '0');
+        }
+        if (*fmt == 'h') { is_short = 1; fmt++; }
+        else if (*fmt == 'l' || *fmt == 'w') fmt++;
         switch (*fmt) {
-        case 'd': case 'u': case 'x': {
-            uint32_t v = *(uint32_t *)args, base = *fmt == 'x' ? 16 : 10;
-            int negative = *fmt == 'd' && (int32_t)v < 0;
+        case 'd': case 'i': case 'u': case 'x': case 'X': case 'o': case 'p': {
+            uint32_t v = *(uint32_t *)args, base = *fmt == 'o' ? 8 : *fmt == 'x' || *fmt == 'X' || *fmt == 'p' ? 16 : 10;
+            int is_signed = *fmt == 'd' || *fmt == 'i';
             args += 4;
-            if (negative) v = -v;
-            do *--t = "0123456789abcdef"[v % base]; while (v /= base);
-            if (negative) *--t = '-';
+            if (is_short) v = is_signed ? (uint32_t)(int16_t)v : (uint16_t)v;
+            /* A precision is the least number of digits (1 when none is given) and turns off 0. */
+            if (precision >= 0) zero = 0;
+            else precision = 1;
+            if (*fmt == 'p') precision = 8;
+            if (!is_signed) sign = 0;
+            else if ((int32_t)v < 0) { sign = '-'; v = -v; }
+            if (sign) prefix[npre++] = sign;
+            if (alt && v && (*fmt == 'x' || *fmt == 'X')) { prefix[npre++] = '0'; prefix[npre++] = *fmt; }
+            for (; v; v /= base) *--t = (*fmt == 'x' ? "0123456789abcdef" : "0123456789ABCDEF")[v % base];
+            s = t;
+            len = (int)(tmp + 12 - t);
+            if (len < precision) zeros = precision - len;
+            if (alt && base == 8 && !zeros) zeros = 1;
             break;
         }
-        case 'c': *--t = (WCHAR)*(uint32_t *)args; args += 4; break;
-        case 's': s = *(const WCHAR **)args; args += 4; break;
-        case '%': *--t = '%'; break;
+        case 'c': *--t = (WCHAR)*(uint32_t *)args; args += 4; s = t; len = 1; break;
+        case 's':
+            if (is_short) narrow = *(const char **)args;
+            else s = *(const WCHAR **)args;
+            args += 4;
+            /* A precision is the most characters of a string. */
+            for (len = 0; (precision < 0 || len < precision) && (narrow ? narrow[len] : s[len]); len++) { }
+            break;
+        case '%': *--t = '%'; s = t; len = 1; break;
         default: return -1;
         }
-        if (s) len = (int)wlen(s);
-        else { s = t; len = (int)(tmp + 12 - t); }
-        for (; width > len; width--) n = put(buf, count, n, ' ');
-        while (len--) n = put(buf, count, n, *s++);
+        if (zero && !left && width > npre + zeros + len) zeros = width - npre - len;
+        for (width -= npre + zeros + len; !left && width > 0; width--) n = put(buf, count, n, ' ');
+        for (i = 0; i < npre; i++) n = put(buf, count, n, prefix[i]);
+        for (; zeros > 0; zeros--) n = put(buf, count, n, '0');
+        while (len--) n = put(buf, count, n, narrow ? (WCHAR)(unsigned char)*narrow++ : *s++);
+        for (; width > 0; width--) n = put(buf, count, n, ' ');
     }
     if (buf && count) buf[(uint32_t)n < count ? (uint32_t)n : count - 1] = 0;
     return n;

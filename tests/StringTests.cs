@@ -97,5 +97,11 @@ public unsafe class StringTests
             int* args = stackalloc int[] { 42, (int)ab };
             Assert.Equal(5, Module1.GetFormattedLength(format, (sbyte*)args));
         }
+        // "ab    |00042|he|   ff|0XFF": 6 + 1 + 5 + 1 + 2 + 1 + 5 + 1 + 4 = 26 characters.
+        fixed (char* format = "%-6s|%05d|%.2s|%*x|%#X", ab = "ab", hello = "hello")
+        {
+            int* args = stackalloc int[] { (int)ab, 42, (int)hello, 5, 255, 255 };
+            Assert.Equal(26, Module1.GetFormattedLength(format, (sbyte*)args));
+        }
     }
 }
