@@ -2003,9 +2003,9 @@ internal unsafe partial class Module1
                         }
                         catch (System.OutOfMemoryException) {
                             // If doubling runs out of memory, the list is retried with room for
-                            // just two more entries (8 bytes), while the capacity count still
-                            // grows by 4.
-                            System.IntPtr newBlock = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)_onexitbegin), new System.IntPtr((int)(((*__pexit_list_size) * 4) + 8)));
+                            // just four more entries (16 bytes), as many as the capacity count
+                            // grows by.
+                            System.IntPtr newBlock = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)_onexitbegin), new System.IntPtr((int)(((*__pexit_list_size) * 4) + 16)));
                             // The end pointer is rebased onto the new block, keeping the same byte
                             // offset from the start because ReAllocHGlobal may move the block.
                             _onexitend = (delegate*<void>*)((((int)_onexitend) - ((int)_onexitbegin)) + ((int)newBlock.ToPointer()));
