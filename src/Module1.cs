@@ -975,14 +975,14 @@ internal unsafe partial class Module1
     
     internal static int RunServer(ATL.CAtlExeModule* p, int nShowCmd)
     {
-        // A result of 0 runs uc before xw; any other non-negative result skips straight to xw, and
+        // Zero runs the loop, then PostMessageLoop; another non-negative result skips the loop, and
         // a negative one is returned without calling it.
-        int hr = xv(((TelemetryModule*)p), nShowCmd);
+        int hr = PreMessageLoop(((TelemetryModule*)p), nShowCmd);
         if (0 == hr)
-            uc(p);
+            RunMessageLoop(p);
         else if (0 > hr)
             return hr;
-        hr = xw(((TelemetryModule*)p));
+        hr = PostMessageLoop(((TelemetryModule*)p));
         return hr;
     }
     

@@ -58,7 +58,7 @@ internal unsafe partial class Module1
     /// Before the loop: COM, the class object registered and resumed, the shutdown monitor, the
     /// module window and its one-shot time-out timer. Returns the first failing HRESULT.
     /// </summary>
-    internal static int xv(TelemetryModule* p, int nShowCmd)
+    internal static int PreMessageLoop(TelemetryModule* p, int nShowCmd)
     {
         int hr = CoInitializeEx(null, 0U);
         if (0 > hr)
@@ -107,7 +107,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static void uc(ATL.CAtlExeModule* p)
+    internal static void RunMessageLoop(ATL.CAtlExeModule* p)
     {
         tagMSG msg;
         while (0 < GetMessageW(&msg, null, 0U, 0U))
@@ -122,7 +122,7 @@ internal unsafe partial class Module1
     /// it is still there. A loop that ended otherwise than through the shutdown monitor (the
     /// session ended) lets the monitor end too: a thread left waiting would keep the process.
     /// </summary>
-    internal static int xw(TelemetryModule* p)
+    internal static int PostMessageLoop(TelemetryModule* p)
     {
         void* hEvent = (void*)(*((int*)(((int)p) + 48)));
         if (null != hEvent)
