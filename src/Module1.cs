@@ -1565,12 +1565,12 @@ internal unsafe partial class Module1
             return (matched?1:0);
         }
         if (msg == (22)) {
-            *lResult = zz(p, 22U, wParam, lParam, 1);
+            *lResult = OnEndSession(p, 22U, wParam, lParam, 1);
             matched = true;
             return (matched?1:0);
         }
         if (msg == (275)) {
-            *lResult = aaa(p, 275U, wParam, lParam, 1);
+            *lResult = OnTimer(p, 275U, wParam, lParam, 1);
             matched = true;
             return (matched?1:0);
         }
@@ -1582,7 +1582,7 @@ internal unsafe partial class Module1
     
     internal static int OnDestroy(TelemetryModuleWindow* p, uint message, uint wParam, int lParam, int handled)
     {
-        zx(p);
+        OnWindowDestroyed(p);
         return 1;
     }
     

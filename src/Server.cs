@@ -148,14 +148,14 @@ internal unsafe partial class Module1
     }
 
     // WM_DESTROY: the window is gone, and the loop of the module that holds it (at +64) ends.
-    internal static void zx(TelemetryModuleWindow* p)
+    internal static void OnWindowDestroyed(TelemetryModuleWindow* p)
     {
         *((int*)(((int)p) + 4)) = 0;
         PostThreadMessageW(*((uint*)(((int)p) - 64 + 44)), 18U, 0U, 0);
     }
 
     // WM_ENDSESSION: when the session ends, the window is destroyed.
-    internal static int zz(TelemetryModuleWindow* p, uint message, uint wParam, int lParam, int handled)
+    internal static int OnEndSession(TelemetryModuleWindow* p, uint message, uint wParam, int lParam, int handled)
     {
         if (0U != wParam)
             DestroyWindow((HWND__*)(*((int*)(((int)p) + 4))));
@@ -164,7 +164,7 @@ internal unsafe partial class Module1
 
     // WM_TIMER: the one-shot time-out. Locking and unlocking the module once shuts down a server
     // that no client holds.
-    internal static int aaa(TelemetryModuleWindow* p, uint message, uint wParam, int lParam, int handled)
+    internal static int OnTimer(TelemetryModuleWindow* p, uint message, uint wParam, int lParam, int handled)
     {
         KillTimer((HWND__*)(*((int*)(((int)p) + 4))), wParam);
         ATL.CAtlExeModule* module = (ATL.CAtlExeModule*)(((int)p) - 64);
