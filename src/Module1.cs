@@ -1019,9 +1019,9 @@ internal unsafe partial class Module1
     internal static int QueryInterfaceHelper(void* pv, _GUID* riid, void** ppv)
     {
         if (0 == ((int)pv)) {
-            return uw(null, riid, ppv);
+            return CreateObjectInstance(null, riid, ppv);
         }
-        return uv(pv, riid, ppv);
+        return CreateAggregatedInstance(pv, riid, ppv);
     }
     
     internal static char* GetNullString()

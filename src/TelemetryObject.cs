@@ -8,7 +8,7 @@ internal unsafe partial class Module1
     internal static readonly int* telemetryObjectVtable = MakeVtable(new QueryInterfaceProc(ObjectQueryInterface), new RefCountProc(ComAddRef), new RefCountProc(ObjectRelease));
 
     // Creates the object (not aggregated) and asks it for riid.
-    internal static int uw(void* pv, _GUID* riid, void** ppv)
+    internal static int CreateObjectInstance(void* pv, _GUID* riid, void** ppv)
     {
         *ppv = null;
         int* obj = (int*)@new(12U);
@@ -26,14 +26,14 @@ internal unsafe partial class Module1
     }
 
     // Creates the object inside an outer object: only IUnknown can be asked for.
-    internal static int uv(void* pv, _GUID* riid, void** ppv)
+    internal static int CreateAggregatedInstance(void* pv, _GUID* riid, void** ppv)
     {
         if (0 == IsEqualIUnknown(riid))
         {
             *ppv = null;
             return -2147221232;
         }
-        return uw(pv, riid, ppv);
+        return CreateObjectInstance(pv, riid, ppv);
     }
 
     internal static int ObjectQueryInterface(int* self, _GUID* riid, void** ppv)
