@@ -912,21 +912,21 @@ internal unsafe partial class Module1
             int r = CopyMemorySafe(pBuff, ((uint)(nLen * 2)), psz, ((uint)(nLen * 2)));
             switch (r) {
                 // Results 0 and 80 count as success. 12 maps to E_OUTOFMEMORY, 22 and 34 to
-                // E_INVALIDARG, and anything else to E_FAIL, each raised through rb.
+                // E_INVALIDARG, and anything else to E_FAIL, each raised through ThrowHResult.
                 case 0:
                 case 80:
                     return;
                 case 12 : {
-                    rb(-2147024882);
+                    ThrowHResult(-2147024882);
                     break;
                 }
                 case 22:
                 case 34 : {
-                    rb(-2147024809);
+                    ThrowHResult(-2147024809);
                     break;
                 }
                 default : {
-                    rb(-2147467259);
+                    ThrowHResult(-2147467259);
                     break;
                 }
             }
@@ -936,13 +936,13 @@ internal unsafe partial class Module1
     internal static void AllocConversionBuffer(char** ppBuff, int nLength, char* pszFixedBuffer, int nFixedBufferLength)
     {
         if (0 == ((int)ppBuff)) {
-            rb(-2147024809);
+            ThrowHResult(-2147024809);
         }
         if (0 > nLength) {
-            rb(-2147024809);
+            ThrowHResult(-2147024809);
         }
         if (0 == ((int)pszFixedBuffer)) {
-            rb(-2147024809);
+            ThrowHResult(-2147024809);
         }
         char* pAllocatedBuffer = *((char**)ppBuff);
         // Four cases: an existing heap buffer is reallocated when it must grow, or freed when the
@@ -952,7 +952,7 @@ internal unsafe partial class Module1
             if (nLength > nFixedBufferLength) {
                 char* pTempBuffer = ((char*)(_recalloc(pAllocatedBuffer, ((uint)nLength), 2)));
                 if (0 == ((int)pTempBuffer)) {
-                    rb(-2147024882);
+                    ThrowHResult(-2147024882);
                 }
                 *((char**)ppBuff) = pTempBuffer;
             }
@@ -969,7 +969,7 @@ internal unsafe partial class Module1
         }
         // The final check catches a failed calloc, which the branch above does not test.
         if (0 == (*((int*)ppBuff))) {
-            rb(-2147024882);
+            ThrowHResult(-2147024882);
         }
     }
     
@@ -1175,7 +1175,7 @@ internal unsafe partial class Module1
         // With a null module handle this is the path of the running executable; it is written into
         // the 260-character buffer at the start of the object.
         GetModuleFileNameW(((HINSTANCE__*)0), ((char*)p), 260U);
-        xl(p);
+        ReadVersionInfo(p);
         return p;
     }
     
@@ -1310,7 +1310,7 @@ internal unsafe partial class Module1
     
     internal static void DestroyAutoThreadModule(ATL.CComAutoThreadModule* p)
     {
-        zb(((ATL.CSimpleStringT*)p));
+        ReleaseStringData(((ATL.CSimpleStringT*)p));
     }
     
     internal static void ResetManager(msclr.auto_gcroot<TelemetryManagement.TelemetryManager, TelemetryManagement.TelemetryManager>* p, TelemetryManagement.TelemetryManager _new_ptr)
@@ -1371,7 +1371,7 @@ internal unsafe partial class Module1
             // Stops with E_FAIL when the element being added lies inside the array's own storage,
             // because the reallocation below could move it.
             if (!(((uint)t) < aT) && !(((uint)t) >= ((uint)((nAllocSize * 2) + ((int)aT)))))
-                rb(-2147467259);
+                ThrowHResult(-2147467259);
             int nNewAllocSize;
             if (0 == nAllocSize)
             {
@@ -1462,7 +1462,7 @@ internal unsafe partial class Module1
     {
         if (0 > nLength)
         {
-            rb(-2147024809);
+            ThrowHResult(-2147024809);
         }
         ATL.CStringData* pData = ((ATL.CStringData*)((*((int*)p)) - 16));
         // The buffer is reallocated when the data is shared (ref count above 1) or when it is
@@ -1483,9 +1483,9 @@ internal unsafe partial class Module1
         ATL.CStringData* pData = ((ATL.CStringData*)((*((int*)p)) - 16));
         int nOldLength = *((int*)(((int)pData) + 4));
         nLength = ((nOldLength <= nLength) ? nLength : nOldLength);
-        // Shared data is copied out with zj, not grown in place.
+        // Shared data is copied out with ForkStringData, not grown in place.
         if (1 < (*((int*)(((int)pData) + 12)))) {
-            zj(p, nLength);
+            ForkStringData(p, nLength);
             return;
         }
         int nOldMaxLen = *((int*)(((int)pData) + 8));
@@ -1504,7 +1504,7 @@ internal unsafe partial class Module1
         if (nNewMaxLen < nLength) {
             nNewMaxLen = nLength;
         }
-        zi(p, nNewMaxLen);
+        ReallocStringData(p, nNewMaxLen);
     }
     
     /// <summary>
@@ -1521,7 +1521,7 @@ internal unsafe partial class Module1
     
     internal static void ThrowOutOfMemory()
     {
-        rb(-2147024882);
+        ThrowHResult(-2147024882);
     }
     
     internal static ATL.CComCritSecLock<ATL.CComAutoCriticalSection>* InitCritSecLock(ATL.CComCritSecLock<ATL.CComAutoCriticalSection>* p, ATL.CComCriticalSection* cs, [MarshalAs(UnmanagedType.U1)] bool bInitialLock)

@@ -8,7 +8,7 @@ internal unsafe partial class Module1
     /// Raises a failing HRESULT as the managed exception it maps to: E_OUTOFMEMORY,
     /// E_INVALIDARG, E_FAIL.
     /// </summary>
-    internal static void rb(int hr)
+    internal static void ThrowHResult(int hr)
     {
         Marshal.ThrowExceptionForHR(hr);
     }
@@ -16,7 +16,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Releases the string's data; the last reference frees it on its string manager's heap.
     /// </summary>
-    internal static void zb(ATL.CSimpleStringT* p)
+    internal static void ReleaseStringData(ATL.CSimpleStringT* p)
     {
         ATL.CStringData* pData = ((ATL.CStringData*)((*((int*)p)) - 16));
         if (0 >= System.Threading.Interlocked.Decrement(ref *((int*)(((int)pData) + 12))))
@@ -27,7 +27,7 @@ internal unsafe partial class Module1
     /// Copies shared data into a new block of its own with room for nLength characters, and
     /// releases the shared one.
     /// </summary>
-    internal static void zj(ATL.CSimpleStringT* p, int nLength)
+    internal static void ForkStringData(ATL.CSimpleStringT* p, int nLength)
     {
         ATL.CStringData* pOldData = ((ATL.CStringData*)((*((int*)p)) - 16));
         int nOldLength = *((int*)(((int)pOldData) + 4));
@@ -41,14 +41,14 @@ internal unsafe partial class Module1
         // The text and its terminator, as far as the new block holds them.
         int nCharsToCopy = ((nOldLength < nLength) ? nOldLength : nLength) + 1;
         CopyMemorySafe(((void*)(((int)pNewData) + 16)), (uint)(nCharsToCopy * 2), ((void*)(((int)pOldData) + 16)), (uint)(nCharsToCopy * 2));
-        zb(p);
+        ReleaseStringData(p);
         *((int*)p) = ((int)pNewData) + 16;
     }
 
     /// <summary>
     /// Grows the string's own block to nLength characters, keeping the text.
     /// </summary>
-    internal static void zi(ATL.CSimpleStringT* p, int nLength)
+    internal static void ReallocStringData(ATL.CSimpleStringT* p, int nLength)
     {
         ATL.CStringData* pOldData = ((ATL.CStringData*)((*((int*)p)) - 16));
         ATL.CWin32Heap* heap = StringDataHeap(pOldData);

@@ -6,7 +6,7 @@ internal unsafe partial class Module1
     /// its own (+520) and points +524 at its fixed file info. A file with no version resource
     /// leaves both null.
     /// </summary>
-    internal static void xl(CVersionInfo* p)
+    internal static void ReadVersionInfo(CVersionInfo* p)
     {
         uint dwHandle;
         uint dwSize = GetFileVersionInfoSizeW(((char*)p), &dwHandle);

@@ -166,7 +166,7 @@ public unsafe class ComDataTests
     public void FailingHresultsRaiseTheirExceptions()
     {
         Assert.Throws<OutOfMemoryException>(() => Module1.ThrowOutOfMemory());
-        Assert.Throws<ArgumentException>(() => Module1.rb(unchecked((int)0x80070057)));
-        Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COMException>(() => Module1.rb(unchecked((int)0x80004005))).ErrorCode);
+        Assert.Throws<ArgumentException>(() => Module1.ThrowHResult(unchecked((int)0x80070057)));
+        Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COMException>(() => Module1.ThrowHResult(unchecked((int)0x80004005))).ErrorCode);
     }
 }

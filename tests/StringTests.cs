@@ -67,7 +67,7 @@ public unsafe class StringTests
         Assert.Equal("hello", new string(buffer));
         Module1.GetStringBuffer(&str, 400);
         Assert.Equal(400, Data(str)[2]);
-        Module1.zb(&str);
+        Module1.ReleaseStringData(&str);
     }
 
     [Fact]
@@ -84,9 +84,9 @@ public unsafe class StringTests
         Assert.Equal(1, Data(str)[3]);
         Assert.Equal(6, Data(str)[2]);
         Assert.Equal("shared", new string(buffer));
-        Module1.zb(&str);
+        Module1.ReleaseStringData(&str);
         str.pszData = (int)(shared + 4);
-        Module1.zb(&str);
+        Module1.ReleaseStringData(&str);
     }
 
     [Fact]

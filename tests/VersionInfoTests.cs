@@ -55,7 +55,7 @@ public unsafe class VersionInfoTests
         string path = typeof(Module1).Assembly.Location + ".config";
         fixed (char* s = path)
             Buffer.MemoryCopy(s, &info, 520, (path.Length + 1) * 2);
-        Module1.xl(&info);
+        Module1.ReadVersionInfo(&info);
         Assert.Equal(0, *(int*)((byte*)&info + 524));
         Assert.Equal(new int[4], Parts(&info));
         Module1.SetVersion(&zero, 0, 0, 0, 0);
