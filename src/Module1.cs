@@ -770,7 +770,7 @@ internal unsafe partial class Module1
     
     internal static void RegisterExitHandler()
     {
-        _atexit_m(&sn);
+        _atexit_m(&DestroyGlobalModule);
     }
     
     internal static string ToManagedString(char** _from_object)
@@ -1639,15 +1639,15 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsNativeInitialization()
     {
-        // Native initialization is needed if one condition holds and pp is still false, or if the
-        // other holds, px is false and native startup has not begun.
-        return (aam() && !pp) || (aan() && !px && (__scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized));
+        // Native initialization is needed for per-process initialisers that have not run yet, or
+        // for native ones that have not run while native startup has not begun.
+        return (HasPerProcessInitializers() && !perProcessInitialized) || (HasNativeInitializers() && !nativeInitialized && (__scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized));
     }
     
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeInitialized()
     {
-        return pn;
+        return isNativeInitialized;
     }
     
     internal static void ResetModuleEntered()
@@ -1689,7 +1689,7 @@ internal unsafe partial class Module1
     internal static void InitializeDefaultDomain(LanguageSupport* p)
     {
         SetErrorMessage(((b.auto_gcroot_holder<string>*)p), "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        aaq();
+        InitializeProcessExitList();
     }
     
     [SecurityCritical()]
@@ -1710,16 +1710,16 @@ internal unsafe partial class Module1
     internal static int ExitCallback(void* cookie)
     {
         _exit_callback();
-        pp = false;
-        // _cexit and the reset of the native startup state happen only when pt is set; pp and px
+        perProcessInitialized = false;
+        // _cexit and the startup state reset need nativeInitializedFromConstructor; the other flags
         // are cleared either way.
-        if (pt)
+        if (nativeInitializedFromConstructor)
         {
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            pt = false;
+            nativeInitializedFromConstructor = false;
         }
-        px = false;
+        nativeInitialized = false;
         return 0;
     }
 
@@ -1732,13 +1732,13 @@ internal unsafe partial class Module1
         // happens once even if unload is signalled more than once.
         if (((0 != moduleEntered) && (0 == System.Threading.Interlocked.Exchange(ref unloadHandled, 1))))
         {
-            // The decrement result is captured before the app exit callback runs, so abh is called
-            // only by whoever releases the last reference to pq.
-            bool tmp = (0 == System.Threading.Interlocked.Decrement(ref pq));
+            // The decrement is captured before the app exit callback runs, so only the domain
+            // that brings appDomainCount to 0 calls UninitializeLastDomain.
+            bool tmp = (0 == System.Threading.Interlocked.Decrement(ref appDomainCount));
             CallAppExitCallback();
             if (tmp)
             {
-                abh();
+                UninitializeLastDomain();
             }
         }
     }
@@ -1750,11 +1750,11 @@ internal unsafe partial class Module1
     {
         try
         {
-            bool tmp = (0 == System.Threading.Interlocked.Decrement(ref pq));
+            bool tmp = (0 == System.Threading.Interlocked.Decrement(ref appDomainCount));
             CallAppExitCallback();
             if (tmp)
             {
-                abh();
+                UninitializeLastDomain();
             }
         }
         catch (Exception nestedException)
@@ -1801,15 +1801,15 @@ internal unsafe partial class Module1
                 // The increment sits in a finally block inside a constrained region so a thread
                 // abort cannot come between the increment and setting the flag; cleanup relies on
                 // that flag to decrement exactly once.
-                System.Threading.Interlocked.Increment(ref pq);
+                System.Threading.Interlocked.Increment(ref appDomainCount);
                 loaderLockAcquired = true;
             }
-            abe(p);
+            RunStartupSteps(p);
         }
         catch (Exception ex)
         {
             // The count is undone only if it was incremented, so a failure before that point does
-            // not drive pq below its starting value.
+            // not drive appDomainCount below its starting value.
             if (loaderLockAcquired)
             {
                 CleanupOnLoadFailure(p, ex);
@@ -1871,7 +1871,7 @@ internal unsafe partial class Module1
     internal static void SetLockObject(object value)
     {
         lockHandle = null;
-        abu(value);
+        AllocLockHandle(value);
     }
 
     [SecurityCritical()]
@@ -1879,7 +1879,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasLockObject()
     {
-        return (null != abv());
+        return (null != GetLockObject());
     }
     
     [SecurityCritical()]
@@ -1887,7 +1887,7 @@ internal unsafe partial class Module1
     internal static void AddLockRef()
     {
         // The lock object is created on first use, which starts the count at 0. The last
-        // ReleaseLockRef then calls abw.
+        // ReleaseLockRef then calls FreeLockHandle.
         if (!(HasLockObject()))
         {
             SetLockObject(new object());
@@ -1902,7 +1902,7 @@ internal unsafe partial class Module1
     {
         lockCount = lockCount - 1;
         if (0 == lockCount) {
-            abw();
+            FreeLockHandle();
         }
     }
     
@@ -1910,14 +1910,14 @@ internal unsafe partial class Module1
     [DebuggerStepThrough()]
     internal static void EnterLock()
     {
-        System.Threading.Monitor.Enter(abv());
+        System.Threading.Monitor.Enter(GetLockObject());
     }
     
     [SecurityCritical()]
     [DebuggerStepThrough()]
     internal static void ExitLock()
     {
-        System.Threading.Monitor.Exit(abv());
+        System.Threading.Monitor.Exit(GetLockObject());
     }
     
     [SecurityCritical()]
@@ -2043,9 +2043,9 @@ internal unsafe partial class Module1
             // The list starts as 128 bytes, which holds 32 pointer entries; the size value of 32
             // set below must match that number.
             System.IntPtr block = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-            qh = (delegate*<void>*)EncodePointer(block.ToPointer());
-            ql = qh;
-            qi = 32U;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32U;
             retValue = 1;
         }
         return retValue;

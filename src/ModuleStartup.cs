@@ -8,21 +8,21 @@ using System.Security;
 internal unsafe partial class Module1
 {
     [FixedAddressValueType]
-    internal static bool pp;
+    internal static bool perProcessInitialized;
     [FixedAddressValueType]
-    internal static bool px;
+    internal static bool nativeInitialized;
     [FixedAddressValueType]
-    internal static bool pt;
+    internal static bool nativeInitializedFromConstructor;
     [FixedAddressValueType]
-    internal static bool pn;
+    internal static bool isNativeInitialized;
     [FixedAddressValueType]
-    internal static int pq;
+    internal static int appDomainCount;
     [FixedAddressValueType]
-    internal static delegate*<void>* qh;
+    internal static delegate*<void>* __onexitbegin_m;
     [FixedAddressValueType]
-    internal static delegate*<void>* ql;
+    internal static delegate*<void>* __onexitend_m;
     [FixedAddressValueType]
-    internal static uint qi;
+    internal static uint __exit_list_size;
     [FixedAddressValueType]
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
     [FixedAddressValueType]
@@ -43,14 +43,14 @@ internal unsafe partial class Module1
     }
 
     [SecurityCritical()]
-    internal static void abe(LanguageSupport* p)
+    internal static void RunStartupSteps(LanguageSupport* p)
     {
         if (AppDomain.CurrentDomain.IsDefaultAppDomain())
             InitializeDefaultDomain(p);
         if (NeedsNativeInitialization())
         {
             RegisterExitHandler();
-            pp = true;
+            perProcessInitialized = true;
         }
         _initatexit_app_domain();
         moduleEntered = 1;
@@ -58,44 +58,44 @@ internal unsafe partial class Module1
     }
 
     [SecurityCritical()]
-    internal static void aaq()
+    internal static void InitializeProcessExitList()
     {
         _initatexit_m();
     }
 
     [SecurityCritical()]
-    internal static void abh()
+    internal static void UninitializeLastDomain()
     {
         ExitCallback(null);
     }
 
     // The module has one per-process initialiser (the one that registers its destructor) and no
     // native initialisers.
-    internal static bool aam()
+    internal static bool HasPerProcessInitializers()
     {
         return true;
     }
 
-    internal static bool aan()
+    internal static bool HasNativeInitializers()
     {
         return false;
     }
 
     [SecurityCritical()]
-    internal static void abu(object o)
+    internal static void AllocLockHandle(object o)
     {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(o)).ToPointer();
     }
 
     [SecurityCritical()]
-    internal static object abv()
+    internal static object GetLockObject()
     {
         ValueType handle = GetLockHandle();
         return (null == handle) ? null : ((GCHandle)handle).Target;
     }
 
     [SecurityCritical()]
-    internal static void abw()
+    internal static void FreeLockHandle()
     {
         ValueType handle = GetLockHandle();
         if (null != handle)
@@ -108,18 +108,18 @@ internal unsafe partial class Module1
     [SecurityCritical()]
     internal static int _atexit_m(delegate*<void> func)
     {
-        fixed (uint* size = &qi)
-        fixed (delegate*<void>** end = &ql)
-        fixed (delegate*<void>** begin = &qh)
+        fixed (uint* size = &__exit_list_size)
+        fixed (delegate*<void>** end = &__onexitend_m)
+        fixed (delegate*<void>** begin = &__onexitbegin_m)
             return _atexit_helper(func, size, end, begin);
     }
 
     [SecurityCritical()]
     internal static void _exit_callback()
     {
-        fixed (uint* size = &qi)
-        fixed (delegate*<void>** end = &ql)
-        fixed (delegate*<void>** begin = &qh)
+        fixed (uint* size = &__exit_list_size)
+        fixed (delegate*<void>** end = &__onexitend_m)
+        fixed (delegate*<void>** begin = &__onexitbegin_m)
             RunExitList(size, end, begin);
     }
 

@@ -174,7 +174,7 @@ internal unsafe partial class Module1
     }
 
     // The global module's destructor.
-    internal static void sn()
+    internal static void DestroyGlobalModule()
     {
         fixed (TelemetryModule* p = &_AtlModule)
         {
