@@ -1098,11 +1098,11 @@ internal unsafe partial class Module1
     
     internal static void CloseAtlHandle(ATL.CHandle* p)
     {
-        uint total = ((uint)(*((int*)p)));
+        uint h = ((uint)(*((int*)p)));
         // The handle is closed once and the field cleared, so a repeat call does nothing.
-        if (0U != total)
+        if (0U != h)
         {
-            CloseHandle(((void*)(total)));
+            CloseHandle(((void*)(h)));
             *((int*)p) = 0;
         }
     }
@@ -1547,7 +1547,7 @@ internal unsafe partial class Module1
         }
     }
     
-    internal static void DestroyArrayElement(void* A_0, ushort* A_1)
+    internal static void DestroyArrayElement(void* pv, ushort* t)
     {
     }
     
@@ -1586,7 +1586,7 @@ internal unsafe partial class Module1
         return 1;
     }
     
-    internal static void ReleaseCategories(ATL.CSimpleMap<ATL.CComBSTR, ATL.CCategory, ATL.CSimpleMapEqualHelper<ATL.CComBSTR>>* p, HWND__* A_0)
+    internal static void ReleaseCategories(ATL.CSimpleMap<ATL.CComBSTR, ATL.CCategory, ATL.CSimpleMapEqualHelper<ATL.CComBSTR>>* p, HWND__* hWnd)
     {
     }
 
@@ -1726,7 +1726,7 @@ internal unsafe partial class Module1
     [SecurityCritical()]
     [PrePrepareMethod()]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static void DomainUnload(object A_0, EventArgs A_1)
+    internal static void DomainUnload(object sender, EventArgs e)
     {
         // Runs only if the module was entered, and the Interlocked.Exchange makes sure teardown
         // happens once even if unload is signalled more than once.
@@ -1734,9 +1734,9 @@ internal unsafe partial class Module1
         {
             // The decrement is captured before the app exit callback runs, so only the domain
             // that brings appDomainCount to 0 calls UninitializeLastDomain.
-            bool tmp = (0 == System.Threading.Interlocked.Decrement(ref appDomainCount));
+            bool lastDomain = (0 == System.Threading.Interlocked.Decrement(ref appDomainCount));
             CallAppExitCallback();
-            if (tmp)
+            if (lastDomain)
             {
                 UninitializeLastDomain();
             }
@@ -1750,9 +1750,9 @@ internal unsafe partial class Module1
     {
         try
         {
-            bool tmp = (0 == System.Threading.Interlocked.Decrement(ref appDomainCount));
+            bool lastDomain = (0 == System.Threading.Interlocked.Decrement(ref appDomainCount));
             CallAppExitCallback();
-            if (tmp)
+            if (lastDomain)
             {
                 UninitializeLastDomain();
             }
@@ -1787,7 +1787,7 @@ internal unsafe partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static void InitializeLanguageSupport(LanguageSupport* p)
     {
-        bool loaderLockAcquired = false;
+        bool domainCounted = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -1802,7 +1802,7 @@ internal unsafe partial class Module1
                 // abort cannot come between the increment and setting the flag; cleanup relies on
                 // that flag to decrement exactly once.
                 System.Threading.Interlocked.Increment(ref appDomainCount);
-                loaderLockAcquired = true;
+                domainCounted = true;
             }
             RunStartupSteps(p);
         }
@@ -1810,7 +1810,7 @@ internal unsafe partial class Module1
         {
             // The count is undone only if it was incremented, so a failure before that point does
             // not drive appDomainCount below its starting value.
-            if (loaderLockAcquired)
+            if (domainCounted)
             {
                 CleanupOnLoadFailure(p, ex);
             }
@@ -1818,7 +1818,7 @@ internal unsafe partial class Module1
         }
         catch //catch additional unmanaged exceptions
         {
-            if (loaderLockAcquired)
+            if (domainCounted)
             {
                 CleanupOnLoadFailure(p, null);
             }

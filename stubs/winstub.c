@@ -1,7 +1,7 @@
 /* Stand-in for the Windows DLLs that the module imports (KERNEL32, USER32, OLE32, OLEAUT32,
    VERSION, VCRUNTIME140, ucrtbase), for the 32-bit Mono on Linux. It is built as libwinstub.so and
    reached through the dllmap entries of TelemetryServer.exe.config. Only the functions that the
-   module's jobs call are here; calloc, free and memmove are the C library's own. Win32 functions
+   module calls are here; calloc, free and memmove are the C library's own. Win32 functions
    are stdcall, C runtime ones cdecl; strings are UTF-16. COM is in-process: a class object that
    the server registers is found by CoCreateInstance in the same process. */
 #define _GNU_SOURCE
